@@ -14,7 +14,7 @@ public class AudioController : MonoBehaviour {
     /// <summary>
     /// source indexes the source to schedule next, and 1 - source is the one playing.
     /// </summary>
-    int source, loopClip;
+    int source, loopClip = -1;
     float clipDuration;
     double nextLoopCycle, timeLeft, time;
     bool playing;

@@ -53,7 +53,7 @@ public class PlantScript : MonoBehaviour {
         gameManager.SubGrains (1);
         gameManager.AddSaved (1);
         gameManager.plantPositions.Add(transform.position);
-        Instantiate(sapling, transform.position, sapling.transform.rotation);
+        gameManager.defendedSaplings.Add(Instantiate(sapling, transform.position, sapling.transform.rotation));
         Destroy(gameObject);
     }
 }
