@@ -152,7 +152,9 @@ static class Program
         Make("Background", slider);
         Make("Fill Area", slider);
         Can(name + "Can", Make("Handle", Make("Handle Slide Area", slider)), name + "On");
-        return slider.AddComponent<Slider>();
+        Slider s = slider.AddComponent<Slider>();
+        s.value = 1;
+        return s;
     }
 
     static void MainMenu()
@@ -169,7 +171,9 @@ static class Program
         options.canTimer = Can("CanTimer", options.gameObject, "TimerOn");
         options.canVSync = Can("CanVSync", options.gameObject, "VSyncOn");
         options.volSlider = SliderWithCan("Volume", options.gameObject);
+        options.volSlider.onValueChanged.AddListener(options.SetVolume);
         options.mouseSlider = SliderWithCan("Mouse", options.gameObject);
+        options.mouseSlider.onValueChanged.AddListener(options.SetMouseSens);
         options.personalBest = Label<TextMeshProUGUI>("PersonalBest", options.gameObject);
 
         GameObject quitPanel = Make("QuitPanel", canvas);
@@ -259,7 +263,7 @@ static class Program
         controller.maxSpeed = 5;
         sphere.AddComponent<CollisionScript>();
         Make("Crosshair", player);
-        AttachScript attach = Make("ProjectileOrigin", player, 0, 1, 0.5f).AddComponent<AttachScript>();
+        AttachScript attach = Make("ProjectileOrigin", player, 0, 1, 0).AddComponent<AttachScript>();
         attach.parent = sphere;
         attach.posX = attach.posZ = true;
         ShootScript shoot = player.AddComponent<ShootScript>();

@@ -73,11 +73,36 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
+    using UnityEngine.Events;
+
     public class Text : Behaviour { public string text = ""; }
 
     public class Image : Behaviour { public Color color = new Color(1, 1, 1); }
 
-    public class Slider : Behaviour { public float value; }
+    /// <summary>Setting a new value calls the listeners, as a moved slider does.</summary>
+    public class Slider : Behaviour
+    {
+        float current;
+        public readonly UnityEvent<float> onValueChanged = new UnityEvent<float>();
+
+        public float value
+        {
+            get => current;
+            set { if (value != current) { current = value; onValueChanged.Invoke(value); } }
+        }
+    }
+}
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public class UnityEvent<T0>
+    {
+        event UnityAction<T0> calls;
+        public void AddListener(UnityAction<T0> call) => calls += call;
+        public void Invoke(T0 arg0) => calls?.Invoke(arg0);
+    }
 }
 
 namespace TMPro
