@@ -57,9 +57,9 @@ static class Program
                 Console.WriteLine(w[1] + " at " + at.position + " turned " + at.eulerAngles);
                 break;
             default:
-                foreach (string key in w[0].Split('+')) Engine.keys.Add(Enum.Parse<KeyCode>(key, true));
+                foreach (string key in w[0].Split('+')) Engine.Press(Enum.Parse<KeyCode>(key, true));
                 Frames(w.Length > 1 ? int.Parse(w[1]) : 1);
-                Engine.keys.Clear();
+                Engine.ReleaseAll();
                 break;
         }
     }

@@ -13,7 +13,7 @@ namespace UnityEngine
     {
         public static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
         public static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
-        public static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), downs = new HashSet<KeyCode>(), ups = new HashSet<KeyCode>();
         public static float mouseX, mouseY;
         public static bool quit { get; internal set; }
 
@@ -33,6 +33,18 @@ namespace UnityEngine
         {
             prefabMode = true;
             try { return build(); } finally { prefabMode = false; }
+        }
+
+        /// <summary>A key goes down; the next frame sees it, even if it was let go since.</summary>
+        public static void Press(KeyCode key)
+        {
+            if (keys.Add(key)) downs.Add(key);
+        }
+
+        public static void ReleaseAll()
+        {
+            ups.UnionWith(keys);
+            keys.Clear();
         }
 
         /// <summary>One frame of 0.02 s.</summary>

@@ -25,18 +25,22 @@ namespace UnityEngine
 
     public static class Input
     {
-        static HashSet<KeyCode> held = new HashSet<KeyCode>(), before = new HashSet<KeyCode>();
+        static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
 
+        /// <summary>Takes the keys held now and those pressed and let go since the last frame.</summary>
         internal static void Next()
         {
-            before = held;
             held = new HashSet<KeyCode>(Engine.keys);
+            down = new HashSet<KeyCode>(Engine.downs);
+            up = new HashSet<KeyCode>(Engine.ups);
+            Engine.downs.Clear();
+            Engine.ups.Clear();
         }
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => held.Contains(key) && !before.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyDown(string name) => GetKeyDown(Enum.Parse<KeyCode>(name, true));
-        public static bool GetKeyUp(KeyCode key) => !held.Contains(key) && before.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 
         public static float GetAxis(string axisName) => axisName switch
         {
