@@ -1,9 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
-using System.Net;
-using System.Net.Http;
-using System.Net.Sockets;
 using Xunit;
 
 /// <summary>The main menu and the real game's flow, started at scene 0 as the player starts it.</summary>

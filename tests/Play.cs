@@ -26,7 +26,7 @@ static class Play
         {
             game.StandardInput.WriteLine(chunk);
             game.StandardInput.Flush();
-            if (chunks.Length > 1) Thread.Sleep(400);
+            if (chunks.Length > 1) Thread.Sleep(1000);
         }
         game.StandardInput.Close();
         game.WaitForExit();

@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using Xunit;
 
 /// <summary>The end screen and the score target against the score server stand-in.</summary>
@@ -18,46 +19,36 @@ public class ScoreTests
         return "http://localhost:" + port + "/score/";
     }
 
-    static Process Server(string url)
+    /// <summary>Runs the test against the score server stand-in on a port of its own.</summary>
+    static async Task WithServer(Func<string, Task> test)
     {
+        string url = FreeUrl();
         var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
         start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "ScoreServer.dll"));
         start.ArgumentList.Add(url);
-        Process server = Process.Start(start);
+        using Process server = Process.Start(start);
         server.StandardOutput.ReadLine();
-        return server;
+        try { await test(url); } finally { server.Kill(); }
     }
 
     [Fact]
-    public void EndScreenShowsTheScoresSendsThemAndKeepsThePersonalBest()
+    public Task EndScreenShowsTheScoresSendsThemAndKeepsThePersonalBest() => WithServer(async url =>
     {
-        string url = FreeUrl();
-        using Process server = Server(url);
-        try
-        {
-            string o = Play.In(Play.NewFolder(), url, 0, "Return\nwait 2\nW 5\nwait 297\nSpace\nwait 1\nsend GlobalScripts GameOver", "wait 1\nshow\nsend UI MainMenu\nwait 2\nshow");
-            Assert.Contains("Num: 4\nPlanted: 4\nCollected: 3\nCrows: 0", o);
-            Assert.Contains("Personal Best: 4", o);
-            Assert.Equal("4", new HttpClient().GetStringAsync(url).Result);
-        }
-        finally { server.Kill(); }
-    }
+        string o = Play.In(Play.NewFolder(), url, 0, "Return\nwait 2\nW 5\nwait 297\nSpace\nwait 1\nsend GlobalScripts GameOver", "wait 1\nshow\nsend UI MainMenu\nwait 2\nshow");
+        Assert.Contains("Num: 4\nPlanted: 4\nCollected: 3\nCrows: 0", o);
+        Assert.Contains("Personal Best: 4", o);
+        Assert.Equal("4", await new HttpClient().GetStringAsync(url));
+    });
 
     [Fact]
-    public void RightClickOnTheTargetReadsTheScore()
+    public Task RightClickOnTheTargetReadsTheScore() => WithServer(async url =>
     {
-        string url = FreeUrl();
-        using Process server = Server(url);
-        try
-        {
-            string empty = Play.In(Play.NewFolder(), url, 0, "Mouse1", "LeftControl+F+Alpha4\nwait 1\nshow");
-            Assert.Contains("Server communication: GET: no score", empty);
-            new HttpClient().PostAsync(url, new StringContent("7")).Result.EnsureSuccessStatusCode();
-            string o = Play.In(Play.NewFolder(), url, 0, "Mouse1", "wait 2\nshow");
-            Assert.Contains("Score: Score: 7", o);
-        }
-        finally { server.Kill(); }
-    }
+        string empty = Play.In(Play.NewFolder(), url, 0, "Mouse1", "LeftControl+F+Alpha4\nwait 1\nshow");
+        Assert.Contains("Server communication: GET: no score", empty);
+        (await new HttpClient().PostAsync(url, new StringContent("7"))).EnsureSuccessStatusCode();
+        string o = Play.In(Play.NewFolder(), url, 0, "Mouse1", "wait 2\nshow");
+        Assert.Contains("Score: Score: 7", o);
+    });
 
     [Fact]
     public void AStoppedServerIsReportedAndTheGameGoesOn()
