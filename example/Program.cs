@@ -13,13 +13,13 @@ static class Program
 {
     // Six 90-second tracks, one for each of AudioController's slots.
     static readonly AudioClip[] tracks = Enumerable.Range(0, 6).Select(i => AudioClip.Create("track" + i, 90 * 44100, 2, 44100, false)).ToArray();
-    static GameObject crowPrefab, bulletPrefab, saplingPrefab, productPrefab;
+    static GameObject bulletPrefab, saplingPrefab, productPrefab;
 
     static void Main(string[] args)
     {
         Engine.scenes[0] = MainMenu;
         Engine.scenes[1] = Level;
-        Engine.prefabs["Crow"] = crowPrefab = Engine.Prefab(Crow);
+        Engine.prefabs["Crow"] = Engine.Prefab(Crow);
         bulletPrefab = Engine.Prefab(() => Body(Sphere(Make("Bullet"), 0.1f).gameObject, false));
         bulletPrefab.AddComponent<Bullet>();
         saplingPrefab = Engine.Prefab(() => Make("Sapling"));

@@ -125,12 +125,13 @@ namespace UnityEngine
                 body.transform.position += body.moved;
             }
             Collider[] cs = Colliders();
+            Rigidbody[] bodies = cs.Select(c => c.attachedRigidbody).ToArray();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < cs.Length; i++)
                 for (int j = i + 1; j < cs.Length; j++)
                 {
                     Collider a = cs[i], b = cs[j];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody ra = bodies[i], rb = bodies[j];
                     if (ra == rb || ignored.Contains((a, b))) continue;
                     Vector3 move = (ra?.moved ?? Vector3.zero) - (rb?.moved ?? Vector3.zero);
                     if (Meets(a.mid - move, move, b.mid - b.half - a.half, b.mid + b.half + a.half, 1, out _, out _)) now.Add((a, b));
