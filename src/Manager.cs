@@ -133,10 +133,12 @@ public class Manager : MonoBehaviour {
             sb.Append("\nFPS: " + fps);
             sb.Append("\nV-Sync: " + vSync);
             sb.Append("\nAudio LoopCycle: " + audioController.TimeLeft().ToString("F3"));
-            // levelManager is dereferenced here, so the overlay assumes a LevelManager exists.
-            sb.Append("\nLevel: " + levelManager.currentData.levelName);
-            sb.Append("\nCurrent Level: " + levelManager.currentLevel);
-            sb.Append("\nPreload Status: " + levelManager.LoadStatus());
+            // Dev mode has no LevelManager, so the overlay leaves out its lines there.
+            if (levelManager != null) {
+                sb.Append("\nLevel: " + levelManager.currentData.levelName);
+                sb.Append("\nCurrent Level: " + levelManager.currentLevel);
+                sb.Append("\nPreload Status: " + levelManager.LoadStatus());
+            }
             sb.Append("\nServer communication: " + ScoreHandler.communication);
             uiDebug.text = sb.ToString();
         }

@@ -30,9 +30,11 @@ public class LevelTests
     [Fact]
     public void CansSpinAndBob()
     {
-        string o = Play.Run(1, "where CanPickup\nwait 50\nwhere CanPickup");
+        string o = Play.Run(1, "where CanPickup\nwait 50\nwhere CanPickup\nwait 75\nwhere CanPickup");
         Assert.Contains("CanPickup at (0.00, 0.50, 2.00) turned (0.00, 1.20, 0.00)", o);
         Assert.Contains("CanPickup at (0.00, 0.75, 2.00) turned (0.00, 61.20, 0.00)", o);
+        // The curve lasts two seconds, so at 2.52 s the bob is rising again.
+        Assert.Contains("CanPickup at (0.00, 0.63, 2.00)", o);
     }
 
     [Fact]

@@ -51,6 +51,9 @@ public class MenuTests
         string o = Play.Run(0, "LeftControl+F+Alpha4 2\nwait 1\nshow\nLeftControl+F+Alpha4\nwait 1\nshow");
         Assert.Equal(1, o.Split("Debug Mode").Length - 1);
         Assert.Contains("Level: Main Menu\nCurrent Level: 0", o);
+        // Dev mode has no LevelManager; the overlay still shows.
+        o = Play.Run(1, "LeftControl+F+Alpha4\nwait 1\nshow");
+        Assert.Contains("Audio LoopCycle: 89.980\nServer communication: none", o);
     }
 
     [Fact]

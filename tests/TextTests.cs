@@ -22,5 +22,8 @@ public class TextTests
         Assert.NotEqual(layout, shaken);
         for (int i = 0; i < shaken.Length; i++)
             Assert.True(Vector3.Distance(layout[i], shaken[i]) < 4f);
+        // Scale and tilt keep each character where it was laid out.
+        for (int i = 0; i < shaken.Length; i += 4)
+            Assert.True(Vector3.Distance((layout[i] + layout[i + 2]) / 2, (shaken[i] + shaken[i + 2]) / 2) < 0.5f);
     }
 }

@@ -145,7 +145,7 @@ namespace TMPro.Examples
 
                         // With a scale of 1.05, a corner 10 units from the centre ends up 10.5
                         // units away.
-                        Matrix4x4 matrix = Matrix4x4.TRS(Vector3.one, Quaternion.identity, Vector3.one * flexScale);
+                        Matrix4x4 matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, Vector3.one * flexScale);
 
                         copyOfVertices[materialIndex][vertexIndex + 0] = matrix.MultiplyPoint3x4(copyOfVertices[materialIndex][vertexIndex + 0]);
                         copyOfVertices[materialIndex][vertexIndex + 1] = matrix.MultiplyPoint3x4(copyOfVertices[materialIndex][vertexIndex + 1]);
@@ -164,7 +164,7 @@ namespace TMPro.Examples
                         copyOfVertices[materialIndex][vertexIndex + 2] -= charMid;
                         copyOfVertices[materialIndex][vertexIndex + 3] -= charMid;
 
-                        matrix = Matrix4x4.TRS(Vector3.one, rotationAngle, Vector3.one);
+                        matrix = Matrix4x4.TRS(Vector3.zero, rotationAngle, Vector3.one);
 
                         copyOfVertices[materialIndex][vertexIndex + 0] = matrix.MultiplyPoint3x4(copyOfVertices[materialIndex][vertexIndex + 0]);
                         copyOfVertices[materialIndex][vertexIndex + 1] = matrix.MultiplyPoint3x4(copyOfVertices[materialIndex][vertexIndex + 1]);
