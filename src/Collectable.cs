@@ -27,6 +27,6 @@ public class Collectable : MonoBehaviour {
             transform.Rotate(new Vector3(0, 0, rotSpeed) * Time.deltaTime);
         // The height is set from yStart every frame, so the bob offset never accumulates.
         if (oscillate)
-            transform.position = new Vector3(transform.position.x, yStart + oscillation.Evaluate(Time.time % oscillation.keys[oscillation.length - 1].time), transform.position.z);
+            transform.position = new Vector3(transform.position.x, yStart + oscillation.Evaluate(Time.time % oscillation[oscillation.length - 1].time), transform.position.z);
     }
 }

@@ -126,6 +126,8 @@ namespace UnityEngine
 
         public int length => keys.Length;
 
+        public Keyframe this[int index] => keys[index];
+
         /// <summary>Straight lines between keys; held flat outside them.</summary>
         public float Evaluate(float time)
         {
