@@ -12,8 +12,8 @@ public class Credits : MonoBehaviour {
     public Text credit;
     public Text money;
 
-    private float fl;
-    private int i = 1;
+    private float total;
+    private int line = 1;
 
     public void StartSequence() {
         trigger.active = true;
@@ -29,21 +29,21 @@ public class Credits : MonoBehaviour {
     }
 
     public void ResetText() {
-        i = 1;
-        fl = 0;
+        line = 1;
+        total = 0;
         credit.text = "A Brightfield Games Production";
-        money.text = fl.ToString("F2");
+        money.text = total.ToString("F2");
     }
 
     public void Scan() {
         audio.Play();
         StartCoroutine(FlashLight());
         // Float overload: adds 0.5 to 5, both inclusive.
-        fl += Random.Range(0.5f, 5);
+        total += Random.Range(0.5f, 5);
         DisplayCredit();
         // Advancing after display makes scan n show line n; the fifth scan reaches default and
         // ends the sequence.
-        i++;
+        line++;
     }
 
     public IEnumerator FlashLight() {
@@ -53,7 +53,7 @@ public class Credits : MonoBehaviour {
     }
 
     private void DisplayCredit() {
-        switch (i) {
+        switch (line) {
             case 1:
                 credit.text = "Made by:\nJane Doe\n(~‾▿‾)~";
                 break;
@@ -75,7 +75,7 @@ public class Credits : MonoBehaviour {
                 ResetSequence();
                 break;
         }
-        money.text = fl.ToString("F2");
+        money.text = total.ToString("F2");
     }
 
 }
