@@ -392,10 +392,10 @@ public class Manager : MonoBehaviour {
     /// Hides every direct child of the canvas so only the screen activated next is visible.
     /// </summary>
     public void DisableUIScreens() {
-        Transform stitch = ui.transform.Find("Canvas");
+        Transform canvas = ui.transform.Find("Canvas");
 
-        for (var i = 0; i < stitch.transform.childCount; i++) {
-            var child = stitch.transform.GetChild(i).gameObject;
+        for (var i = 0; i < canvas.transform.childCount; i++) {
+            var child = canvas.transform.GetChild(i).gameObject;
             if (child.active) child.SetActive(false);
         }
     }
@@ -459,8 +459,7 @@ public class Manager : MonoBehaviour {
 
             Debug.Log("You are running in Dev-Mode! (No LevelManager found)");
 
-            Data dg = GameObject.FindGameObjectWithTag("GlobalScripts").GetComponent<Data>();
-            levelData = dg;
+            levelData = GameObject.FindGameObjectWithTag("GlobalScripts").GetComponent<Data>();
             currentLevel = levelData.level;
             LevelManager.PrepareLevel(levelData);
 
