@@ -152,6 +152,6 @@ public class AudioController : MonoBehaviour {
             loopClip = -1;
         }
 
-        timeLeft += (double)audioSources[1 - source].clip.length;
+        timeLeft += audioSources[1 - source].clip.length;
     }
 }

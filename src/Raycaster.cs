@@ -34,8 +34,6 @@ public class Raycaster : MonoBehaviour {
                 shotLine.SetPosition (1, hit.point);
             }
 
-            Transform target = hit.transform;
-
             if (hit.rigidbody != null) {
                 hit.rigidbody.AddForce(-hit.normal);
                 hit.transform.SendMessage("HitByRay", null, SendMessageOptions.DontRequireReceiver);
