@@ -38,7 +38,7 @@ namespace TMPro.Examples
 
         void Start()
         {
-            StartCoroutine(AnimateVertexColors());
+            StartCoroutine(AnimateVertexPositions());
         }
 
 
@@ -57,7 +57,7 @@ namespace TMPro.Examples
         /// <summary>
         /// Method to animate vertex positions of a TMP Text object.
         /// </summary>
-        IEnumerator AnimateVertexColors()
+        IEnumerator AnimateVertexPositions()
         {
             m_TextComponent.ForceMeshUpdate();
 
