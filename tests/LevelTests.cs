@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>The level's jobs, played in dev mode (scene 1 on its own, ten starting grains).</summary>
+/// <summary>What a level does, played in dev mode (scene 1 on its own, ten starting grains).</summary>
 public class LevelTests
 {
     [Fact]
